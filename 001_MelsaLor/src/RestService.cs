@@ -12,7 +12,7 @@ namespace MelsaLor
         /// <summary>
         /// The status server's address: MELSALOR_STATUS_URL, else the built-in one.
         /// </summary>
-        public static string StatusURL =>
+        static string StatusURL =>
             Environment.GetEnvironmentVariable("MELSALOR_STATUS_URL") ?? "https://status.example/api/status";
 
         /// <summary>
