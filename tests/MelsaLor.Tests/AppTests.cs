@@ -94,15 +94,20 @@ namespace MelsaLor.Tests
             Assert.False(View<Frame>(phone, "DetailsLayout").IsVisible);
         }
 
-        [Fact]
-        public void RefreshShowsNewStatus()
+        [Theory]
+        [InlineData("delay", "Status: DELAYED", "#ffe164")]
+        [InlineData("", "Status: OPEN", "#00a651")]
+        public void RefreshShowsNewStatus(string status, string text, string arrow)
         {
             var phone = Start(ClosedWithDetails);
-            File.WriteAllText(file, ClosedWithDetails.Replace("closed", "delay"));
+            Assert.Contains("Status: CLOSED", phone.Screen());
+            File.WriteAllText(file, ClosedWithDetails.Replace("closed", status));
 
             Assert.True(phone.Input("redo-alt"));
 
-            Assert.Equal("Status: DELAYED", View<Label>(phone, "DCStatusText").Text);
+            Assert.Equal(text, View<Label>(phone, "DCStatusText").Text);
+            Assert.DoesNotContain("CLOSED", phone.Screen());
+            Assert.Equal(Color.FromHex(arrow), View<Label>(phone, "LabelArrow").TextColor);
         }
 
         [Theory]

@@ -53,9 +53,9 @@ namespace MelsaLor.Views
 
                 OPStatus result = await HistoryManager.GetCurrentStatusAsync();
 
-                // A missing result or an empty Status is drawn as Open. This branch never sets
-                // DCLabel or DCStatusText, so they keep their XAML text or whatever the last
-                // refresh left. DetailsLayout stays hidden and DetailsURL is unchanged.
+                // A missing result or an empty Status is drawn as Open, with DCLabel and
+                // DCStatusText back at their XAML text, so nothing the last refresh left shows
+                // beside it. DetailsLayout stays hidden and DetailsURL is unchanged.
                 if (result == null || (result != null && string.IsNullOrEmpty(result.Status)))
                 {
                     // Status and Details are only overwritten when there is an object to hold
@@ -65,9 +65,13 @@ namespace MelsaLor.Views
                     this.StatusLayout.BackgroundColor = Color.FromHex("#00a651");
                     this.StatusLabel.Text = "check-circle";
                     this.StatusLabel.TextColor = Color.White;
+                    this.LabelArrow.TextColor = Color.FromHex("#00a651");
 
                     this.DCStatusText.TextColor = Color.FromHex("#6d6f71");
                     this.DCLabel.TextColor = Color.FromHex("#6d6f71");
+                    this.DCLabel.Text = "WASHINGTON D.C GOVERNMENT AGENCIES";
+                    this.DCStatusText.Text = "Status: OPEN";
+                    this.DetailsHeaderLayout.BackgroundColor = Color.FromHex("#00a651");
 
                     this.DisclaimerLayout.IsVisible = true;
 
