@@ -43,7 +43,7 @@ namespace MelsaLor.Views
             {
                 this.LayoutOnline.IsVisible = true;
                 this.LayoutOffline.IsVisible = false;
-                this.SpashImg.IsVisible = false;
+                this.SplashImg.IsVisible = false;
                 this.StatusLayout.IsVisible = false;
                 StatusBorder.IsVisible = false;
                 DisclaimerLayout.IsVisible = false;
@@ -76,7 +76,7 @@ namespace MelsaLor.Views
                     this.DisclaimerLayout.IsVisible = true;
 
                     this.DateLabel.TextColor = Color.White;
-                    this.DetailsHedaerLabel.TextColor = Color.White;
+                    this.DetailsHeaderLabel.TextColor = Color.White;
                     if (result != null)
                         result.Details = "";
                 }
@@ -102,7 +102,7 @@ namespace MelsaLor.Views
                             this.DCStatusText.Text = "Status: CLOSED";
                             this.DetailsHeaderLayout.BackgroundColor = Color.FromHex("#be2025");
                             this.DateLabel.TextColor = Color.White;
-                            this.DetailsHedaerLabel.TextColor = Color.White;
+                            this.DetailsHeaderLabel.TextColor = Color.White;
                         }
                         else if(result.Status.ToLower() == "delay")
                         {
@@ -118,7 +118,7 @@ namespace MelsaLor.Views
                             this.DCLabel.Text = "All District agencies under the Mayor’s authority are DELAYED.";
                             this.DCStatusText.Text = "Status: DELAYED";
                             this.DetailsHeaderLayout.BackgroundColor = Color.FromHex("#ffe164");
-                            this.DetailsHedaerLabel.TextColor = Color.FromHex("#6d6f71");
+                            this.DetailsHeaderLabel.TextColor = Color.FromHex("#6d6f71");
                             this.StartTimeLabel.IsVisible = false;
                             this.DetailsLayoutStartBorder.IsVisible = false;
                             this.EndTimeLabel.IsVisible = false;
@@ -136,7 +136,7 @@ namespace MelsaLor.Views
                             this.DCLabel.Text = "All District agencies under the Mayor’s authority are under Modified Operations.";
                             this.DCStatusText.Text = "Status: Modified Operations";
                             this.DetailsHeaderLayout.BackgroundColor = Color.FromHex("#EA974E");
-                            this.DetailsHedaerLabel.TextColor = Color.White;
+                            this.DetailsHeaderLabel.TextColor = Color.White;
                             this.StartTimeLabel.IsVisible = false;
                             this.DetailsLayoutStartBorder.IsVisible = false;
                             this.EndTimeLabel.IsVisible = false;
@@ -154,7 +154,7 @@ namespace MelsaLor.Views
                             this.DCStatusText.Text = "Status: OPEN";
                             this.DetailsHeaderLayout.BackgroundColor = Color.FromHex("#00a651");
                             this.DateLabel.TextColor = Color.White;
-                            this.DetailsHedaerLabel.TextColor = Color.White;
+                            this.DetailsHeaderLabel.TextColor = Color.White;
                             this.StartTimeLabel.IsVisible = false;
                             this.DetailsLayoutStartBorder.IsVisible = false;
                             this.EndTimeLabel.IsVisible = false;
@@ -188,7 +188,7 @@ namespace MelsaLor.Views
 
                 // Reveal the status views only after every colour and text is set, so a
                 // half-styled screen never shows.
-                this.SpashImg.IsVisible = false;
+                this.SplashImg.IsVisible = false;
                 this.StatusLayout.IsVisible = true;
                 StatusBorder.IsVisible = true;
                 this.LabelArrow.IsVisible = true;
