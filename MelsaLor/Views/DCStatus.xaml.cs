@@ -164,7 +164,7 @@ namespace MelsaLor.Views
                     }
 
                     // The server URL replaces the built-in procedures link even when it is empty.
-                    // An empty URL leaves the disclaimer hidden, as set at line 43.
+                    // An empty URL leaves the disclaimer hidden, as set before the fetch.
                     DetailsURL = result.URL;
 
                     if (!string.IsNullOrEmpty(DetailsURL))
@@ -210,7 +210,7 @@ namespace MelsaLor.Views
         }
         private async void Refresh_Clicked(object sender, EventArgs e)
         {
-            // The arrow is hidden for the reload. It comes back at line 163 only if the device is
+            // The arrow is hidden for the reload. GetStatus shows it again only if the device is
             // online.
             this.LabelArrow.IsVisible = false;
             GetStatus();
